@@ -53,7 +53,7 @@ namespace RenveVo.Tests
         [InlineData(1)]
         [InlineData(2)]
         [InlineData(3)]
-        public void EmgOfEveryVersionConvertsToCsvAndSpreadsheets(ushort version)
+        public void EmgOfEveryVersionConvertsToCsvSpreadsheetsAndHpf(ushort version)
         {
             string dir = TestFiles.NewFolder();
             string emg = Path.Combine(dir, "rec.emg");
@@ -71,6 +71,11 @@ namespace RenveVo.Tests
             ISheet sheet = ReadSheet(Path.Combine(dir, "rec.xlsx"));
             Assert.Equal(name, sheet.GetRow(0).GetCell(2).StringCellValue);
             Assert.Equal(TestFiles.EmgValue(version, 9999 % 3000), sheet.GetRow(10000).GetCell(1).NumericCellValue, 5);
+
+            Convert(emg, OutputFormat.HPF);
+            HPFFileManager hpf = TestFiles.ReadHpf(Path.Combine(dir, "rec.hpf"));
+            Assert.Equal(name + "->", hpf.ChannelInfo[1].Name);
+            Assert.Equal(TestFiles.EmgValue(version, 11999 % 3000 + 1000), hpf.ReadChannelData(1)[11999]);
         }
 
         [Fact]
