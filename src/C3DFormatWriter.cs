@@ -42,14 +42,12 @@ namespace RenveVo
             {
                 mRates[i] = channels[i].PerChannelSampleRate;
                 float frequency = (float)(upSample ? maxRate : mRates[i]);
-                int frames = (int)Math.Round(manager.ReadChannelData(channels[i].DataIndex).Length * frequency / mRates[i]);
                 C3DFileInfo fileInfo = mFileInfos.Find(f => f.IsSameFrequency(frequency));
                 if (fileInfo == null)
                 {
-                    fileInfo = new C3DFileInfo(frequency, frames);
+                    fileInfo = new C3DFileInfo(frequency, 0);
                     mFileInfos.Add(fileInfo);
                 }
-                fileInfo.Frames = Math.Max(fileInfo.Frames, frames);
 
                 DF.AnalogInputBlockChannel channel = new DF.AnalogInputBlockChannel(null);
                 channel.Name = channels[i].Name;
@@ -60,13 +58,19 @@ namespace RenveVo
         }
 
         /// <summary>
-        /// Gives each file its channels' samples, brought to its rate and frame count by linear
-        /// interpolation; past a channel's last sample its last value holds.
+        /// Gives each file its channels' samples, brought to its rate by linear interpolation; its
+        /// frame count is its longest channel's, and past a channel's last sample its last value
+        /// holds.
         /// </summary>
         public override void WriteBuffer(float[][] data)
         {
             foreach (C3DFileInfo fileInfo in mFileInfos)
             {
+                for (int c = 0; c < fileInfo.ChannelNum; c++)
+                {
+                    int index = fileInfo.ChannelIndexAt(c);
+                    fileInfo.Frames = Math.Max(fileInfo.Frames, (int)Math.Round(data[index].Length * fileInfo.Frequency / mRates[index]));
+                }
                 float[][] frames = new float[fileInfo.ChannelNum][];
                 for (int c = 0; c < frames.Length; c++)
                 {

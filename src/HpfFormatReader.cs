@@ -38,7 +38,7 @@ namespace RenveVo
                 channel_names[ch] = hpf.GetChannelName(ch);
                 Fs[ch] = (float)hpf.GetPerChannelSampleRate(ch);
                 samples[ch] = hpf.GetChannelData(ch);
-                total = Math.Max(total, hpf.GetNumberOfSamples(ch));
+                total = Math.Max(total, samples[ch].Length);
             }
 
             if (writer is MatFormatWriter)
