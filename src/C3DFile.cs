@@ -141,10 +141,9 @@ namespace RenveVo
             int channels = inputC3DFileInfo.ChannelNum;
             float frequency = inputC3DFileInfo.Frequency;
             List<string> labelArray = inputC3DFileInfo.LabelArray;
-            // When Frames is an exact multiple of 65535, this adds one extra file. That last file
-            // has lastOne == 0 and start == end, so it gets a header but no samples.
-            int fileNum = inputC3DFileInfo.Frames / DATA_MAX_SIZE + 1;
-            int lastOne = inputC3DFileInfo.Frames % DATA_MAX_SIZE;
+            // An exact multiple of 65535 fills its last file; no frames at all still gives one file.
+            int fileNum = (inputC3DFileInfo.Frames - 1) / DATA_MAX_SIZE + 1;
+            int lastOne = inputC3DFileInfo.Frames - (fileNum - 1) * DATA_MAX_SIZE;
             Console.WriteLine(" Frequency {0} contains {1} data, needs {2} files,last one is {3} ",frequency,inputC3DFileInfo.Frames,fileNum, lastOne);
             for (int i = 0; i < fileNum; i++)
             {

@@ -21,7 +21,8 @@ namespace RenveVo
 
             if (!t.Equals(typeof(CsvFormatWriter))) // as long as the output is not being csv, then we need to prompt sampling rate
             {
-                StreamReader fs = new StreamReader(File.Open(inputfile, FileMode.Open));
+                using (StreamReader fs = new StreamReader(File.Open(inputfile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
 
                 int Fs;
 
@@ -123,7 +124,7 @@ namespace RenveVo
                 }
 
                 //seek back to pos 0 ...
-                fs.BaseStream.Seek(data_offset, SeekOrigin.Begin);
+                fs.BaseStream.Seek(0, SeekOrigin.Begin);
                 // The reader buffers ahead, so after any seek the buffer must be discarded or
                 // ReadLine would return stale text.
                 fs.DiscardBufferedData();
@@ -137,8 +138,8 @@ namespace RenveVo
                 Console.WriteLine("header is {0}", headers);
                 // This consumes the first data row. With the space delimiter the header is then
                 // read again from the line after it, so in that mode hbuf comes from the second
-                // data row; it is only used for the empty first-field check, because space mode
-                // always uses generated names.
+                // data row, or the first when it is the only one; it is only used for the empty
+                // first-field check, because space mode always uses generated names.
                 line = fs.ReadLine();
                 Console.WriteLine("data is {0}", line);
 
@@ -151,7 +152,7 @@ namespace RenveVo
                     hbuf = headers.Split('\t');
                 else if (PromptSamplingRate.Space == true)
                 {
-                    headers = fs.ReadLine();
+                    headers = fs.ReadLine() ?? line;
                     hbuf = headers.Split((char[])null);
                 }
 
@@ -166,8 +167,9 @@ namespace RenveVo
                     throw new Exception("Error, No Column Available in CSV file");
                 }
                 // An empty first header field means the row began with a delimiter, so the header
-                // cannot be lined up with the columns and generated names are used instead.
-                if (string.IsNullOrWhiteSpace(hbuf[0]))  // if first index has only a space because file stars with delimiter, then we take out the space that is the first column
+                // cannot be lined up with the columns and generated names are used instead, as they
+                // are when the file has no header row (data_offset is -1).
+                if (data_offset < 0 || string.IsNullOrWhiteSpace(hbuf[0]))  // if first index has only a space because file stars with delimiter, then we take out the space that is the first column
                 {
                     channelavailable = false;
                 }
@@ -179,8 +181,7 @@ namespace RenveVo
                 //write header info
                 string[] channel_names = new string[nchan];
 
-                // Rewinds to the start of the file before skipping to the header row again; these
-                // rewinds use position 0, unlike the earlier seek to data_offset.
+                // Rewinds to the start of the file before skipping to the header row again.
                 fs.BaseStream.Seek(0, SeekOrigin.Begin);
                 fs.DiscardBufferedData();
 
@@ -226,8 +227,9 @@ namespace RenveVo
                 //skip until data starts
                 for (int i = 0; i < data_offset; ++i)
                     fs.ReadLine();
-                // Skips the header row so that the next ReadLine returns the first data sample.
-                fs.ReadLine();
+                // Skips the header row, if any, so that the next ReadLine returns the first data sample.
+                if (data_offset >= 0)
+                    fs.ReadLine();
 
                 while (nSamplesPosted < nDataSamples)
                 {
@@ -264,12 +266,12 @@ namespace RenveVo
                         for (int ch = 0; ch < nchan; ++ch)
                         {
                             // The raw text is kept so that locale-aware writers can reproduce the
-                            // original number formatting. An empty field leaves a null string and
-                            // a 0 float.
-                            if (!string.IsNullOrWhiteSpace(splitline[ch]))
+                            // original number formatting. An empty or missing field leaves a null
+                            // string and a 0 float.
+                            if (ch < splitline.Length && !string.IsNullOrWhiteSpace(splitline[ch]))
                                 temp_data[ch][offset] = splitline[ch];
 
-                            if (!string.IsNullOrWhiteSpace(splitline[ch]))
+                            if (ch < splitline.Length && !string.IsNullOrWhiteSpace(splitline[ch]))
                             {
                                 try
                                 {
@@ -316,6 +318,7 @@ namespace RenveVo
                 writer.EndWrite();
                 
                 fs.Close();
+                }
 
             }
 
@@ -330,7 +333,8 @@ namespace RenveVo
 
             if (!t.Equals(typeof(CsvFormatWriter))) // as long as the output is not being csv, then we need to prompt sampling rate
             {
-                StreamReader fid = new StreamReader(File.Open(inputfile, FileMode.Open));
+                using (StreamReader fid = new StreamReader(File.Open(inputfile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
 
                 //sample rate 
 
@@ -378,8 +382,7 @@ namespace RenveVo
                     {
                         Console.WriteLine("Found Data Now, offset is {0}", data_offset);
                         // Same one-line step back as in Go, so data_offset names the line before
-                        // the header row. Unlike Go, this path does not fail when no data is
-                        // found.
+                        // the header row.
                         data_offset = data_offset - 1;
                         nDataSamples++;
                         break;
@@ -389,8 +392,12 @@ namespace RenveVo
                 while ((line = fid.ReadLine()) != null)
                     ++nDataSamples;
                 Console.WriteLine("data samples is {0}", nDataSamples);
+                if(nDataSamples == 0)
+                {
+                    throw new Exception("Error,No Data Found in CSV File");
+                }
                 //seek back to pos 0 ...
-                fid.BaseStream.Seek(data_offset, SeekOrigin.Begin);
+                fid.BaseStream.Seek(0, SeekOrigin.Begin);
                 fid.DiscardBufferedData();
 
                 //skip until data starts
@@ -454,10 +461,10 @@ namespace RenveVo
                     for (int i = 0; i < ncols; ++i)
                         channel_names[i] = "Ch" + (i + 1);
                 }
-                else if (PromptSamplingRate.HeaderAsChannelNames == true)
+                else if (PromptSamplingRate.HeaderAsChannelNames == true && data_offset >= 0)
                 {
                     // Header names are used directly here, with no check for an empty first field
-                    // as in Go.
+                    // as in Go; a file with no header row (data_offset is -1) gets generated names.
                     for (int ch = 0; ch < ncols; ++ch)
                         channel_names[ch] = hbuf[ch];
                 }
@@ -477,7 +484,8 @@ namespace RenveVo
                 //skip until data starts
                 for (int i = 0; i < data_offset; ++i)
                     fid.ReadLine();
-                fid.ReadLine();
+                if (data_offset >= 0)
+                    fid.ReadLine();
 
                 while (nSamplesPosted < nDataSamples)
                 {
@@ -510,10 +518,10 @@ namespace RenveVo
 
                         for (int ch = 0; ch < ncols; ++ch)
                         {
-                            if (!string.IsNullOrWhiteSpace(splitline[ch]))
+                            if (ch < splitline.Length && !string.IsNullOrWhiteSpace(splitline[ch]))
                                 temp_data[ch][offset] = splitline[ch];
 
-                            if (!string.IsNullOrWhiteSpace(splitline[ch]))
+                            if (ch < splitline.Length && !string.IsNullOrWhiteSpace(splitline[ch]))
                             {
                                 try
                                 {
@@ -556,6 +564,7 @@ namespace RenveVo
                 writer.EndWrite();
 
                 fid.Close();
+                }
 
             }
 

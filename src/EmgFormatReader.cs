@@ -14,7 +14,8 @@ namespace RenveVo
 		{
             Type t = writer.GetType();
 
-			BinaryReader fs = new BinaryReader(File.Open(inputfile, FileMode.Open));
+			using (BinaryReader fs = new BinaryReader(File.Open(inputfile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+			{
 			// Any file without the 4-byte signature is closed and ignored without an error.
 			if(Encoding.ASCII.GetString(fs.ReadBytes(4)) != "DEMG")
 			{
@@ -157,6 +158,7 @@ namespace RenveVo
                 writer.EndWrite();
 			} 
             fs.Close();
+			}
 		}
 	}
 }

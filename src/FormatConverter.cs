@@ -166,11 +166,11 @@ namespace RenveVo
                             break;
 					}
 					FileInfo inputFileInfo = new FileInfo(inputFile);
-					// A mismatch throws rather than continuing, which ends the whole batch at the
-					// first unsuitable file, not just this one.
+					// A mismatch skips this file only; the rest of the batch goes on.
 					if (!FileFormatCheck(inputFileInfo, mOutputFormat))
 					{
-						throw new System.Exception("Inapproriate Input or Ouput File Format");
+						DoStatus("Error: Inapproriate Input or Ouput File Format");
+						continue;
 					} 
 					else if (inputFileInfo.Extension.Equals(".hpf", StringComparison.CurrentCultureIgnoreCase))
 					{

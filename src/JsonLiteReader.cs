@@ -76,7 +76,7 @@ namespace RenveVo
         {
             // First pass: reads only the first JSON object in the file as the header and stops
             // there.
-            using (_fs = new System.IO.FileStream(_filePath, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite))
+            using (_fs = new System.IO.FileStream(_filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
             using (_sr = new System.IO.StreamReader(_fs))
             {
                 using (JsonTextReader jsonReader = new JsonTextReader(_sr))
@@ -133,7 +133,7 @@ namespace RenveVo
                     _dataList.Add(channelData);
                 }
 
-                using (_fs = new System.IO.FileStream(_filePath, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite))
+                using (_fs = new System.IO.FileStream(_filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
                 using (_sr = new System.IO.StreamReader(_fs))
                 {
                     // Second pass: skips to DataOffset, so the header object is not read again.
@@ -187,10 +187,10 @@ namespace RenveVo
 
         public void ReadData(List<float> dataList)
         {
-            if (_sr == null | !_sr.BaseStream.CanRead)
+            if (_sr == null || _sr.BaseStream == null || !_sr.BaseStream.CanRead)
             {
 
-                _fs = new System.IO.FileStream(_filePath, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite);
+                _fs = new System.IO.FileStream(_filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
                 _sr = new System.IO.StreamReader(_fs);
             }
         }

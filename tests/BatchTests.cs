@@ -72,7 +72,8 @@ namespace RenveVo.Tests
             Assert.Equal(name, sheet.GetRow(0).GetCell(2).StringCellValue);
             Assert.Equal(TestFiles.EmgValue(version, 9999 % 3000), sheet.GetRow(10000).GetCell(1).NumericCellValue, 5);
 
-            Convert(emg, OutputFormat.HPF);
+            using (File.Open(emg, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Convert(emg, OutputFormat.HPF);
             HPFFileManager hpf = TestFiles.ReadHpf(Path.Combine(dir, "rec.hpf"));
             Assert.Equal(name + "->", hpf.ChannelInfo[1].Name);
             Assert.Equal(TestFiles.EmgValue(version, 11999 % 3000 + 1000), hpf.ReadChannelData(1)[11999]);
@@ -90,6 +91,19 @@ namespace RenveVo.Tests
             Assert.Equal(3 / 1000.0, first.GetRow(4).GetCell(0).NumericCellValue, 9);
             ISheet second = ReadSheet(Path.Combine(dir, "comma.xls"), 1);
             Assert.Equal(-65535.0, second.GetRow(0).GetCell(2).NumericCellValue);
+
+            File.WriteAllText(Path.Combine(dir, "notes.csv"), "a\nb\nX,Y\n1,2\n3\n5,6\n\n");
+            using (File.Open(Path.Combine(dir, "notes.csv"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                Convert(Path.Combine(dir, "notes.csv"), OutputFormat.XLSX);
+            ISheet notes = ReadSheet(Path.Combine(dir, "notes.xlsx"));
+            Assert.Equal(new[] { "X", "Y" }, new[] { notes.GetRow(0).GetCell(1).StringCellValue, notes.GetRow(0).GetCell(2).StringCellValue });
+            Assert.Equal(new[] { 3.0, 0, 6 }, new[] { notes.GetRow(2).GetCell(1).NumericCellValue, notes.GetRow(2).GetCell(2).NumericCellValue, notes.GetRow(3).GetCell(2).NumericCellValue });
+
+            File.WriteAllText(Path.Combine(dir, "bare.csv"), "1,2\n3,4\n");
+            Convert(Path.Combine(dir, "bare.csv"), OutputFormat.XLSX);
+            ISheet bare = ReadSheet(Path.Combine(dir, "bare.xlsx"));
+            Assert.Equal("Ch2", bare.GetRow(0).GetCell(2).StringCellValue);
+            Assert.Equal(new[] { 1.0, 4 }, new[] { bare.GetRow(1).GetCell(1).NumericCellValue, bare.GetRow(2).GetCell(2).NumericCellValue });
 
             PromptSamplingRate.Comma = false;
             PromptSamplingRate.Semicolon = true;
@@ -168,14 +182,17 @@ namespace RenveVo.Tests
         }
 
         [Fact]
-        public void MismatchedPairsEndTheBatch()
+        public void MismatchedPairsAreSkippedAndTheBatchGoesOn()
         {
             string dir = TestFiles.NewFolder();
             TestFiles.WriteCsv(Path.Combine(dir, "in.csv"), "X", 3, i => i.ToString());
-            Assert.Equal("Error: Inapproriate Input or Ouput File Format", Convert(Path.Combine(dir, "in.csv"), OutputFormat.C3D).Last());
             string hpf = TestFiles.WriteTwoRateHpf(dir, "two.hpf");
-            Assert.Equal("Error: Inapproriate Input or Ouput File Format", Convert(hpf, OutputFormat.HPF).Last());
+            List<string> status = Convert(dir, OutputFormat.C3D);
+            Assert.Contains("Error: Inapproriate Input or Ouput File Format", status);
+            Assert.Equal(new[] { "Success", "Completed." }, status.Skip(status.Count - 2));
+            Assert.True(File.Exists(Path.Combine(dir, "two_500Hz.c3d")));
             Assert.False(File.Exists(Path.Combine(dir, "in.c3d")));
+            Assert.Equal("Error: Inapproriate Input or Ouput File Format", Convert(hpf, OutputFormat.HPF)[2]);
         }
     }
 }

@@ -32,6 +32,16 @@ namespace RenveVo.Tests
             TestFiles.RunExe(dir, "-csv", "2000", "trial.csv", "trial.hpf");
             Assert.True(File.Exists(Path.Combine(dir, "trial(1).hpf")));
 
+            File.WriteAllText(Path.Combine(dir, "bare.csv"), "1,2\n3\n5,6\n\n");
+            TestFiles.RunExe(dir, "-csv", "2000", "bare.csv", "bare.hpf");
+            hpf = TestFiles.ReadHpf(Path.Combine(dir, "bare.hpf"));
+            Assert.Equal(new[] { "Ch1->", "Ch2->" }, hpf.ChannelInfo.Select(c => c.Name));
+            Assert.Equal(new[] { 2f, 0, 6 }, hpf.ReadChannelData(1).Take(3));
+
+            File.WriteAllText(Path.Combine(dir, "notes.csv"), "a\nb\nX,Y\n1,2\n");
+            TestFiles.RunExe(dir, "-csv", "2000", "notes.csv", "notes.hpf");
+            Assert.Equal(new[] { "X->", "Y->" }, TestFiles.ReadHpf(Path.Combine(dir, "notes.hpf")).ChannelInfo.Select(c => c.Name));
+
             TestFiles.RunExe(dir, "-csv", "2000", "missing.csv", "missing.hpf");
             Assert.False(File.Exists(Path.Combine(dir, "missing.hpf")));
             Assert.Contains("Failure: missing.csv does not exist.", TestFiles.LogText());
@@ -56,6 +66,10 @@ namespace RenveVo.Tests
             Assert.Equal(new double[] { 2000, 148 }, hpf.ChannelInfo.Select(c => c.PerChannelSampleRate));
             Assert.Equal(Enumerable.Range(0, 40).Select(i => (float)i), hpf.ReadChannelData(0));
             Assert.Equal(Enumerable.Range(0, 120).Select(i => (float)i), hpf.ReadChannelData(1));
+
+            JsonLiteReader reader = new JsonLiteReader(Path.Combine(dir, "rec.jsonlite"));
+            reader.ReadData(reader.Data[0]);
+            reader.Close();
         }
 
         [Fact]
