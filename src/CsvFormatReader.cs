@@ -138,8 +138,8 @@ namespace RenveVo
                 Console.WriteLine("header is {0}", headers);
                 // This consumes the first data row. With the space delimiter the header is then
                 // read again from the line after it, so in that mode hbuf comes from the second
-                // data row, or the first when it is the only one; it is only used for the empty
-                // first-field check, because space mode always uses generated names.
+                // data row, or stays on the header row when no line follows; it is only used for
+                // the empty first-field check, because space mode always uses generated names.
                 line = fs.ReadLine();
                 Console.WriteLine("data is {0}", line);
 
@@ -152,7 +152,7 @@ namespace RenveVo
                     hbuf = headers.Split('\t');
                 else if (PromptSamplingRate.Space == true)
                 {
-                    headers = fs.ReadLine() ?? line;
+                    headers = fs.ReadLine() ?? headers;
                     hbuf = headers.Split((char[])null);
                 }
 
