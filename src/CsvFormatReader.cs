@@ -235,7 +235,7 @@ namespace RenveVo
                 {
                     // Window end, capped at the total: 12000 samples are posted as 5000, 5000 and
                     // 2000.
-                    int	nSamplesNextPost = Math.Min(nSamplesPosted + 5000, nDataSamples);
+                    int	nSamplesNextPost = Math.Min(nSamplesPosted + FormatWriterBase.kChunkSize, nDataSamples);
 
                     float[][] data = new float[nchan][];
                     string[][] temp_data = new string[nchan][];	// used to include EngineeringParse format
@@ -489,7 +489,7 @@ namespace RenveVo
 
                 while (nSamplesPosted < nDataSamples)
                 {
-                    int nSamplesNextPost = Math.Min(nSamplesPosted + 5000, nDataSamples);
+                    int nSamplesNextPost = Math.Min(nSamplesPosted + FormatWriterBase.kChunkSize, nDataSamples);
 
                     float[][] data = new float[ncols][];
                     string[][] temp_data = new string[ncols][];	// used to include EngineeringParse format

@@ -52,7 +52,7 @@ namespace RenveVo
 				int nSamplesPosted = 0;
 				while(nSamplesPosted < nDataSamples)
 				{
-					int nSamplesNextPost = Math.Min(nSamplesPosted+5000, (int)nDataSamples);
+					int nSamplesNextPost = Math.Min(nSamplesPosted+FormatWriterBase.kChunkSize, (int)nDataSamples);
 
 					float[][] data = new float[nchan][];
 					for(int ch = 0; ch < nchan; ++ch)
@@ -138,7 +138,7 @@ namespace RenveVo
                 int nSamplesPosted = 0;
 				while(nSamplesPosted < samples)
 				{
-					int nSamplesNextPost = Math.Min(nSamplesPosted + 5000, (int)samples);
+					int nSamplesNextPost = Math.Min(nSamplesPosted + FormatWriterBase.kChunkSize, (int)samples);
 					float[][] data = new float[numch][];
 					for(int ch = 0; ch < numch; ++ch)
 						data[ch] = new float[nSamplesNextPost-nSamplesPosted];
