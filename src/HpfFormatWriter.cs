@@ -64,11 +64,11 @@ namespace RenveVo
                 tmpChannel.RangeMin = inputHpfManager.ChannelInfo[i].RangeMin;
                 tmpChannel.Color = inputHpfManager.ChannelInfo[i].Color;
 
-                ((DF.AnalogInputBlockChannel)tmpChannel).HpfChannelType = inputHpfManager.ChannelInfo[i].ChannelType;
-                ((DF.AnalogInputBlockChannel)tmpChannel).StoredDataType = inputHpfManager.ChannelInfo[i].DataType;
-                ((DF.InputBlockChannel)tmpChannel).PerChannelSampleRate = inputHpfManager.ChannelInfo[i].PerChannelSampleRate;
-                ((DF.ChannelBase)tmpChannel).HardwareChannel = inputHpfManager.ChannelInfo[i].PhysicalChannelNumber;
-                (tmpChannel).PerChannelBaseFrequencyDivider = inputHpfManager.ChannelInfo[i].PerChannelBaseFrequencyDivider;
+                tmpChannel.HpfChannelType = inputHpfManager.ChannelInfo[i].ChannelType;
+                tmpChannel.StoredDataType = inputHpfManager.ChannelInfo[i].DataType;
+                tmpChannel.PerChannelSampleRate = inputHpfManager.ChannelInfo[i].PerChannelSampleRate;
+                tmpChannel.HardwareChannel = inputHpfManager.ChannelInfo[i].PhysicalChannelNumber;
+                tmpChannel.PerChannelBaseFrequencyDivider = inputHpfManager.ChannelInfo[i].PerChannelBaseFrequencyDivider;
 
                 // The storage channel wraps the analog channel and also points back to it as its
                 // origin. Both lists below receive these wrappers.
@@ -91,7 +91,7 @@ namespace RenveVo
 
             long testRunId = inputHpfManager.FileHeader.TestRunID;
             long subjectId = inputHpfManager.FileHeader.SubjectID;
-            long operatorId = inputHpfManager.FileHeader.OperatorID; ;
+            long operatorId = inputHpfManager.FileHeader.OperatorID;
             long setRunId = inputHpfManager.FileHeader.SetRunID;
             string setRunName = inputHpfManager.FileHeader.SetRunName;
             long repRunId = inputHpfManager.FileHeader.RepRunID;
@@ -158,11 +158,11 @@ namespace RenveVo
                 // The recording carries no colour, so every channel is drawn black.
                 tmpChannel.Color = System.Drawing.Color.Black;
 
-                ((DF.AnalogInputBlockChannel)tmpChannel).HpfChannelType = header.ChannelInfoList[i].ChannelType;
-                ((DF.AnalogInputBlockChannel)tmpChannel).StoredDataType = header.ChannelInfoList[i].DataType;
-                ((DF.InputBlockChannel)tmpChannel).PerChannelSampleRate = header.ChannelInfoList[i].PerChannelSampleRate;
-                ((DF.ChannelBase)tmpChannel).HardwareChannel = header.ChannelInfoList[i].PhysicalChannelNumber;
-                (tmpChannel).PerChannelBaseFrequencyDivider = header.ChannelInfoList[i].PerChannelBaseFrequencyDivider;
+                tmpChannel.HpfChannelType = header.ChannelInfoList[i].ChannelType;
+                tmpChannel.StoredDataType = header.ChannelInfoList[i].DataType;
+                tmpChannel.PerChannelSampleRate = header.ChannelInfoList[i].PerChannelSampleRate;
+                tmpChannel.HardwareChannel = header.ChannelInfoList[i].PhysicalChannelNumber;
+                tmpChannel.PerChannelBaseFrequencyDivider = header.ChannelInfoList[i].PerChannelBaseFrequencyDivider;
 
                 DF.StorageManagerChannel smc = new DF.StorageManagerChannel(tmpChannel);
                 smc.OriginChannel = tmpChannel;
