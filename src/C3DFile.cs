@@ -237,7 +237,6 @@ namespace RenveVo
             // Marshals the struct into a byte array using its sequential layout. The result is in
             // the machine's little-endian order.
             int size = Marshal.SizeOf(str);
-            Marshal.SizeOf(typeof(C3DHEADER));
             byte[] arr = new byte[size];
             IntPtr ptr = Marshal.AllocHGlobal(size);
             Marshal.StructureToPtr(str, ptr, true);
@@ -254,7 +253,6 @@ namespace RenveVo
         public byte[] getBytes(C3DPHEADER str)
         {
             int size = Marshal.SizeOf(str);
-            Marshal.SizeOf(typeof(C3DHEADER));
             byte[] arr = new byte[size];
             IntPtr ptr = Marshal.AllocHGlobal(size);
             Marshal.StructureToPtr(str, ptr, true);
