@@ -260,7 +260,6 @@ namespace RenveVo
         /// </summary>
         public void Convert(string inputFile1, string inputFile2, string outputFile)
         {
-            List<string> fileList = new List<string>();
             DoStatus("Locating files...");
             FileInfo inputFileInfo1 = new FileInfo(inputFile1);
             FileInfo inputFileInfo2 = new FileInfo(inputFile2);
@@ -290,8 +289,7 @@ namespace RenveVo
                 {
                     outputFile = outputFile.Substring(0, outputFile.Length - 4) + "_NewMerged.hpf";
                 }
-                FormatWriterBase outputFileHPF = null;
-                outputFileHPF = new HpfFormatWriter(outputFile);
+                FormatWriterBase outputFileHPF = new HpfFormatWriter(outputFile);
                 //call here to join two input HPF files to output new HPF    
                 HpfFormatReader.Go(this, inputFile1, inputFile2, outputFileHPF,mHeader);    
                 LogFile.LogMsg("Succeed: OutputFile is " + outputFile);
@@ -316,7 +314,6 @@ namespace RenveVo
         /// </summary>
         public void Convert(float frequency, string inputFile2, string outputFile)
         {
-            List<string> fileList = new List<string>();
             DoStatus("Locating files...");
             FileInfo inputFileInfo2 = new FileInfo(inputFile2);
             FileInfo outputFileInfo = new FileInfo(outputFile);
@@ -342,8 +339,7 @@ namespace RenveVo
                     outputFile = outputFile.Substring(0, outputFile.Length - 4) + "(" + i + ")" + ".hpf";
                     i++;
                 }
-                FormatWriterBase outputFileHPF = null;
-                outputFileHPF = new HpfFormatWriter(outputFile);
+                FormatWriterBase outputFileHPF = new HpfFormatWriter(outputFile);
                 CsvFormatReader.GoByCommandLine(this, inputFile2, outputFileHPF, frequency);
                 
                 LogFile.LogMsg("Succeed: OutputFile is " + outputFile);
@@ -369,7 +365,6 @@ namespace RenveVo
         /// </summary>
         public void Convert(string inputFile1, string outputFile)
         {
-            List<string> fileList = new List<string>();
             DoStatus("Locating files...");
             FileInfo inputFileInfo1 = new FileInfo(inputFile1);
             FileInfo outputFileInfo = new FileInfo(outputFile);
@@ -393,8 +388,7 @@ namespace RenveVo
                 {
                     outputFile = outputFile.Substring(0, outputFile.Length - 4) + "_NewC3D.c3d";
                 }
-                FormatWriterBase outputFileC3D = null;
-                outputFileC3D = new C3DFormatWriter(outputFile);
+                FormatWriterBase outputFileC3D = new C3DFormatWriter(outputFile);
                 // mUpSample is set only through SetUpSampleFlag; it defaults to false.
                 HpfFormatReader.ConvertC3D(this, inputFile1, outputFileC3D, mHeader, mUpSample);
                 LogFile.LogMsg("Succeed: OutputFile is " + outputFile);
@@ -420,7 +414,6 @@ namespace RenveVo
         /// </summary>
         public void ConvertJsonLiteToHpf(string inputFile1, string outputFile)
         {
-            List<string> fileList = new List<string>();
             DoStatus("Locating files...");
             FileInfo inputFileInfo1 = new FileInfo(inputFile1);
             FileInfo outputFileInfo = new FileInfo(outputFile);
@@ -446,8 +439,7 @@ namespace RenveVo
                     // because the check above required ".hpf".
                     outputFile = outputFile.Substring(0, outputFile.Length - 4) + "_NewHPF.hpf";
                 }
-                FormatWriterBase outputFileHpf = null;
-                outputFileHpf = new HpfFormatWriter(outputFile);
+                FormatWriterBase outputFileHpf = new HpfFormatWriter(outputFile);
                 JsonLiteFormatReader.Go(this, inputFile1, outputFileHpf);
             }
             DoStatus("Completed.");
