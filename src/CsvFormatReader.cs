@@ -31,9 +31,7 @@ namespace RenveVo
                 {
                     PromptSamplingRate prompt = new PromptSamplingRate();
                     prompt.FileName = inputfile;
-                    DialogResult dr = DialogResult.None;
-
-                    dr = prompt.ShowDialog();
+                    DialogResult dr = prompt.ShowDialog();
 
                     if (dr == DialogResult.OK)
                     {
